@@ -3,6 +3,25 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnitySDKs;
 
+[System.Serializable]
+public class Blush_drawing
+{
+    public string _MainTex_id;
+    public string _MainTex_texture;
+    public string _MainTex_material;
+    /// <summary>
+    /// -1 means no own strength; the alpha of Blush_data._Color is used.
+    /// </summary>
+    public float _alpha_level = -1f;
+}
+[System.Serializable]
+public class Blush_data
+{
+    public bool isLocal;
+    public string Name = string.Empty;
+    public Color _Color;
+    public List<Blush_drawing> drawings = new List<Blush_drawing>();
+}
 /// <summary>
 /// Drives the blush overlay on Blush_TL, which is kept at two material slots. Slot 0 is passed
 /// through when it already exists, and slot 1 holds either the blush material or MainManager's hide

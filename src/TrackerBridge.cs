@@ -17,6 +17,8 @@ public class TrackerBridge : MonoBehaviour
 	void Awake ()
 	{
 		DalraVexTracker = GetComponent<Tracker> ();
+		// The settings file is read before the tracker starts the camera in its Start.
+		DalraVexTracker_Configure ();
 		if (BGImage != null) {
 			BGImage.SetActive (false);
 		}

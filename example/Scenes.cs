@@ -1,0 +1,168 @@
+// The host's part: builds scenes "Start" and "Main" as Unity's scene files would (objects,
+// components and their Inspector fields). Every component's Awake runs once its scene is built.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Scenes
+{
+    public static void Register()
+    {
+        Host.RegisterScene("Start", BuildStart);
+        Host.RegisterScene("Main", BuildMain);
+    }
+
+    static void BuildStart()
+    {
+        new GameObject("LoadMain", typeof(LoadMainController));
+    }
+
+    static Material Mat(string shader, string name = null)
+    {
+        return new Material(Shader.Find(shader)) { name = name ?? shader };
+    }
+
+    static T Child<T>(Transform parent, string name) where T : Component
+    {
+        var go = new GameObject(name, typeof(T));
+        go.transform.SetParent(parent, false);
+        return go.GetComponent<T>();
+    }
+
+    static T UI<T>(Transform parent, string name) where T : Component
+    {
+        var go = new GameObject(name, typeof(RectTransform), typeof(T));
+        go.transform.SetParent(parent, false);
+        return go.GetComponent<T>();
+    }
+
+    static Transform[] Bones(Transform parent, string name, int count)
+    {
+        var bones = new Transform[count];
+        for (int i = 0; i < count; i++) bones[i] = Child<Transform>(parent, name + "_" + i);
+        return bones;
+    }
+
+    static void BuildMain()
+    {
+        var hide = Mat("Sydania/Hide", "MakeupMaterial_hide");
+        var videoMaterial = Mat("Sydania/CameraView", "CameraView");
+        videoMaterial.SetFloat("_ControlAlpha", 0.32f);
+        videoMaterial.SetFloat("_Bate", 2f);
+
+        // Cameras: the main camera looks along +z at the video quad (100 units away, 100 high).
+        var mainCamera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
+        mainCamera.fieldOfView = 53.13f;
+        var beautify = Mat("Sydania/Beautify", "BeautifyFilter");
+        beautify.SetFloat("_ControlAlpha", 0.32f);
+        beautify.SetFloat("_Brightness", 1f);
+        mainCamera.gameObject.AddComponent<NormalFilterBehaviour>().RenderMaterial = beautify;
+        mainCamera.gameObject.AddComponent<BeautifyFilterSetting>();
+        var videoCamera = new GameObject("VideoCamera", typeof(Camera), typeof(VideoCameraGraphics)).GetComponent<Camera>();
+        videoCamera.fieldOfView = 53.13f;
+
+        // Tracker first: MainManager.Awake reads it.
+        var trackerGo = new GameObject("Tracker");
+        var bridge = trackerGo.AddComponent<TrackerBridge>();
+        var tracker = trackerGo.GetComponent<Tracker>();
+        tracker.VideoCamera = videoCamera;
+        tracker.CameraViewMaterial = videoMaterial;
+        tracker.ADs = new GameObject("ADs");
+        bridge.cameraArr = new[] { videoCamera };
+        bridge.BGImage = new GameObject("BGImage", typeof(RectTransform), typeof(RawImage));
+        var faceMesh = Child<MeshFilter>(trackerGo.transform, "FaceMesh");
+        faceMesh.gameObject.AddComponent<MeshRenderer>();
+        faceMesh.gameObject.AddComponent<MeshFilterController>();
+        var faceModel = Child<MeshFilter>(trackerGo.transform, "FaceModel");
+        faceModel.gameObject.AddComponent<OnMeshUpdateController>();
+        var tryModelParent = Child<Transform>(trackerGo.transform, "TryModel_1_parent");
+
+        var video = new GameObject("Video", typeof(MeshFilter), typeof(MeshRenderer), typeof(VideoController));
+        video.GetComponent<MeshRenderer>().material = videoMaterial;
+        video.GetComponent<VideoController>().Tracker = tracker;
+
+        // The face rig: bones the MakeupController places and the renderers the makeup layers use.
+        var face = new GameObject("Face").transform;
+        Renderer Layer<T>(string name, int slots) where T : Renderer
+        {
+            var r = Child<T>(face, name);
+            r.materials = slots == 2 ? new[] { Mat("Sydania/Skin", "Skin"), hide } : new[] { hide };
+            return r;
+        }
+
+        var main = new GameObject("Main");
+        var controller = main.AddComponent<MakeupController>();
+        controller.eyeBrowBone = Bones(face, "EyebrowBone", 10);
+        controller.eyeLashBone = Bones(face, "EyelashBone", 32);
+        controller.eyeShadowBone = Bones(face, "EyeshadowBone", 40);
+        controller.eyeSphereBone = Bones(face, "EyeSphereBone", 2);
+        controller.mouthBone = Bones(face, "MouthBone", 36);
+
+        var manager = main.AddComponent<MainManager>();
+        manager.trackerBridge = bridge;
+        manager.makeupController = controller;
+        manager.MakeupMaterial_hide = hide;
+        manager.GlassesMaterial_hide = Mat("Sydania/Hide", "GlassesMaterial_hide");
+
+        main.AddComponent<GlassesManager>();
+        var eyebrow = main.AddComponent<EyebrowManager>();
+        eyebrow.makeup_material = Mat("Sydania/Eyebrow");
+        eyebrow.Eyebrow_TL = (SkinnedMeshRenderer)Layer<SkinnedMeshRenderer>("Eyebrow_TL", 1);
+        var eyeline = main.AddComponent<EyelineManager>();
+        eyeline.makeup_material = Mat("Sydania/Eyeline");
+        eyeline.Eyeline_TL = (SkinnedMeshRenderer)Layer<SkinnedMeshRenderer>("Eyeline_TL", 1);
+        var eyeshadow = main.AddComponent<EyeshadowManager>();
+        eyeshadow.makeup_material = Mat("Sydania/Eyeshadow");
+        eyeshadow.Eyeshadow_TL = (SkinnedMeshRenderer)Layer<SkinnedMeshRenderer>("Eyeshadow_TL", 1);
+        eyeshadow.SFTex = new Texture2D(4, 4) { name = "SFTex" };
+        var eyelash = main.AddComponent<EyelashManager>();
+        eyelash.makeup_material = Mat("Sydania/Eyelash");
+        eyelash.Eyelash_TL = (SkinnedMeshRenderer)Layer<SkinnedMeshRenderer>("Eyelash_TL", 1);
+        var blush = main.AddComponent<BlushManager>();
+        blush.makeup_material = Mat("Sydania/Blush");
+        blush.Blush_TL = (MeshRenderer)Layer<MeshRenderer>("Blush_TL", 2);
+        var mouth = main.AddComponent<MouthManager>();
+        mouth.makeup_material = Mat("Sydania/Mouth");
+        mouth.makeup_material_speciallipmakeup = Mat("Sydania/MouthBiteLips");
+        mouth.MouthUV3_Alpha = new Texture2D(4, 4) { name = "MouthUV3_Alpha" };
+        mouth.Mouth_TL = (SkinnedMeshRenderer)Layer<SkinnedMeshRenderer>("Mouth_TL", 1);
+        mouth.Mouth_TL.gameObject.AddComponent<MouthAnimationController>();
+        var lenses = main.AddComponent<ContactlensesManager>();
+        lenses.makeup_material = Mat("Sydania/ContactLens");
+        lenses.ContactlensesMask = new Texture2D(4, 4) { name = "ContactlensesMask" };
+        lenses.Contactlenses_TL = (SkinnedMeshRenderer)Layer<SkinnedMeshRenderer>("Contactlenses_TL", 1);
+        var powdery = main.AddComponent<PowderyManager>();
+        powdery.makeup_material = Mat("Sydania/Powdery");
+        powdery.Powdery_Alpha = new Texture2D(4, 4) { name = "Powdery_Alpha" };
+        powdery.Powdery_TL = (MeshRenderer)Layer<MeshRenderer>("Powdery_TL", 2);
+
+        var resources = main.AddComponent<ResourceManager>();
+        resources.TryModel_1_parent = tryModelParent;
+        resources.OccluderMask = Mat("Sydania/OccluderMask", "OccluderMask");
+
+        var unity2Native = main.AddComponent<Unity2NativeManager>();
+        var logo = new GameObject("dalravex_logo_colored", typeof(RectTransform));
+        UI<RawImage>(logo.transform, "logo");
+        logo.SetActive(false);
+        unity2Native.dalravex_logo_colored = logo;
+        unity2Native.dalravex_logo_texture = new Texture2D(300, 120) { name = "logo_zh" };
+        unity2Native.dalravex_logo_en = new Texture2D(160, 300) { name = "logo_en" };
+
+        // Eye and face warps over the view.
+        var bigEye = Mat("Sydania/BigEye", "MakeupBigEye");
+        bigEye.SetVector("_position", Vector4.zero);
+        bigEye.SetFloat("_radius", 0f);
+        bigEye.SetFloat("_aspectRatio", 1f);
+        var bigFace = Mat("Sydania/BigFace", "MakeupBigFace");
+        foreach (var p in new[] { "_ContourPoint1", "_ContourPoint2", "_ContourPoint3" }) bigFace.SetVector(p, Vector4.zero);
+        foreach (var p in new[] { "_radius", "_aspectRatio", "_camera" }) bigFace.SetFloat(p, 0f);
+        var warp = new GameObject("MakeupBigEyeOrFace", typeof(RectTransform)).AddComponent<MakeupBigEyeOrFace>();
+        warp.MakeupBigEye = bigEye;
+        warp.MakeupBigFace = bigFace;
+        warp.new_Eye_material = true;
+        warp.Eye_scaleRatio = 0.1f;
+        warp.imageEye = UI<Image>(warp.transform, "imageEye");
+        warp.new_Face_material = true;
+        warp.imageFace = UI<Image>(warp.transform, "imageFace");
+    }
+}
