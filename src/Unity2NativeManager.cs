@@ -231,8 +231,8 @@ public class Unity2NativeManager : MonoBehaviour
                 }
             }
         }
-        else
-            int.TryParse(str, out device);
+        else if (!int.TryParse(str, out device))
+            device = -1;
         MainManager.Instance.trackerBridge.OpenCamera(device);
     }
 

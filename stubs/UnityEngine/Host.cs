@@ -35,7 +35,7 @@ namespace UnityEngine
         /// <summary>Destroys every object and starts the clock again (engine state is static).</summary>
         public static void Reset()
         {
-            foreach (var go in allObjects.ToArray()) DestroyNow(go, false);
+            DestroyNow(allObjects.Where(g => g.transform.parent == null).ToArray(), false);
             allObjects.Clear();
             destroyQueue.Clear();
             Exceptions.Clear();
@@ -55,8 +55,7 @@ namespace UnityEngine
         public static void LoadScene(string name)
         {
             if (!scenes.TryGetValue(name, out var build)) throw new ArgumentException("no scene named " + name);
-            foreach (var go in allObjects.Where(g => g.scene != null && !g.destroyed && g.transform.parent == null).ToArray())
-                DestroyNow(go);
+            DestroyAll(allObjects.Where(g => g.scene != null));
             currentScene = name;
             int first = allObjects.Count;
             building = true;
@@ -126,7 +125,7 @@ namespace UnityEngine
         internal static void Quit()
         {
             foreach (var b in Behaviours()) Call(b, "OnApplicationQuit");
-            foreach (var go in allObjects.Where(g => !g.destroyed && g.transform.parent == null).ToArray()) DestroyNow(go);
+            DestroyAll(allObjects);
             HasQuit = true;
         }
 
@@ -151,24 +150,17 @@ namespace UnityEngine
 
         internal static void DestroyNow(Object obj) => DestroyNow(obj, true);
 
+        // Every OnDestroy runs before any of these objects is gone, as when Unity unloads a scene.
+        static void DestroyAll(IEnumerable<GameObject> objects)
+        {
+            var roots = objects.Where(g => !g.destroyed && g.transform.parent == null).ToArray();
+            DestroyNow(roots, true);
+        }
+
         static void DestroyNow(Object obj, bool callbacks)
         {
             if (ReferenceEquals(obj, null) || obj.destroyed) return;
-            if (obj is GameObject go)
-            {
-                var all = go.transform.SelfAndDescendants(true).ToArray();
-                if (callbacks)
-                    foreach (var t in all)
-                        foreach (var b in t.gameObject.components.OfType<MonoBehaviour>().ToArray())
-                            if (b.awoken && !b.destroyed) Call(b, "OnDestroy");
-                foreach (var t in all)
-                {
-                    foreach (var c in t.gameObject.components) c.destroyed = true;
-                    t.gameObject.destroyed = true;
-                    allObjects.Remove(t.gameObject);
-                }
-                go.transform.parent?.children.Remove(go.transform);
-            }
+            if (obj is GameObject go) DestroyNow(new[] { go }, callbacks);
             else if (obj is Component c)
             {
                 if (c is Transform) { DestroyNow(c.gameObject, callbacks); return; }
@@ -177,6 +169,22 @@ namespace UnityEngine
                 c.gameObject.components.Remove(c);
             }
             else obj.destroyed = true;
+        }
+
+        static void DestroyNow(GameObject[] roots, bool callbacks)
+        {
+            var all = roots.SelectMany(r => r.transform.SelfAndDescendants(true)).ToArray();
+            if (callbacks)
+                foreach (var t in all)
+                    foreach (var b in t.gameObject.components.OfType<MonoBehaviour>().ToArray())
+                        if (b.awoken && !b.destroyed) Call(b, "OnDestroy");
+            foreach (var t in all)
+            {
+                foreach (var c in t.gameObject.components) c.destroyed = true;
+                t.gameObject.destroyed = true;
+                allObjects.Remove(t.gameObject);
+            }
+            foreach (var go in roots) go.transform.parent?.children.Remove(go.transform);
         }
 
         internal static MethodInfo FindMethod(Type type, string name, int args)
