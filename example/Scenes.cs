@@ -135,6 +135,7 @@ public static class Scenes
         powdery.makeup_material = Mat("Sydania/Powdery");
         powdery.Powdery_Alpha = new Texture2D(4, 4) { name = "Powdery_Alpha" };
         powdery.Powdery_TL = (MeshRenderer)Layer<MeshRenderer>("Powdery_TL", 2);
+        powdery.Powdery_TL.materials = new[] { hide, powdery.Powdery_TL.materials[0] };
 
         var resources = main.AddComponent<ResourceManager>();
         resources.TryModel_1_parent = tryModelParent;

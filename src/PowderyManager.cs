@@ -51,11 +51,32 @@ public class PowderyManager : MonoBehaviour
 		show = false;
 		hide = false;
 		
-		// A successful check does nothing here: no material is created and __material stays null,
-		// so _AlphaLevel never applies and Show falls back to hidden.
+		// Builds the layer's material like the sibling managers: the data colour at the stored
+		// strength, Powdery_Alpha as its alpha mask, in slot 0 beside the kept slot 1.
 		if(Powdery_TL!=null&&data!=null && makeup_material!=null)
 		{
+			__material = new Material(makeup_material.shader);
+			__material.name = "Powdery";
+			float alpha = data._Color.a;
+			string KEY = data.Name+"_"+draw_index_value;
+			if(AlphaLevel_arr!=null && AlphaLevel_arr.ContainsKey(KEY) && AlphaLevel_arr[KEY]>0)
+			{
+				alpha = AlphaLevel_arr[KEY];
+			}
+			__material.SetColor("_Color", new Color(data._Color.r, data._Color.g, data._Color.b, alpha));
+			__material.SetTexture("_Alpha", Powdery_Alpha);
+			MainManager.Instance.Unity2Native.Makeup_alpha("Powdery", alpha);
 			
+			Material[] ms=Powdery_TL.materials ;
+			Powdery_TL.materials = new Material[]{
+				__material,
+				(ms!=null && ms.Length==2) ? ms[1] : MainManager.Instance.MakeupMaterial_hide
+			};
+			Powdery_TL.materials[0].name="Powdery";
+			show = true;
+			if(load_callback){
+				MainManager.Instance.Unity2Native.Load_message("create_material_successful_makeup");
+			}
 		}else if(layer == 1)
 		{
 			//重加载：

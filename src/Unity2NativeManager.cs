@@ -595,7 +595,8 @@ public class Unity2NativeManager : MonoBehaviour
 
         int index = -1;
         string makeupType = strArr[0].Trim();
-        int.TryParse(strArr[1], out index);
+        if (!int.TryParse(strArr[1], out index))
+            index = -1;
         // The drawing index must be zero or more; Mouth, Contactlenses and Powdery have no drawing
         // change here and are ignored.
         if (makeupType == string.Empty || index < 0) return;
@@ -631,7 +632,8 @@ public class Unity2NativeManager : MonoBehaviour
 
         float _value = -100;
         string makeupType = strArr[0].Trim();
-        float.TryParse(strArr[1], out _value);
+        if (!float.TryParse(strArr[1], out _value))
+            _value = -100;
         // -100 marks a missing or unparsable value, so -100 itself can never be set as an alpha
         // level.
         if (makeupType == string.Empty || _value == -100) return;

@@ -63,3 +63,39 @@ public sealed class Player : IDisposable
         try { Directory.Delete(root, true); } catch (IOException) { }
     }
 }
+
+/// <summary>
+/// Puts makeup XML from Data/makeup into the cache under persistentDataPath, as a run without
+/// network must, with a small PNG for every tex/*.png it names (each a colour of its own).
+/// </summary>
+public static class Offline
+{
+    public static string DataDir => Path.Combine(AppContext.BaseDirectory, "Data");
+
+    public static void Xml(string file, string version = "1", string asName = null)
+    {
+        string cache = UnitySDKs.UnitySDK.unitysdk_persistentDataPath_cache;
+        Directory.CreateDirectory(cache + "/xml");
+        string text = File.ReadAllText(Path.Combine(DataDir, "makeup", file));
+        File.WriteAllText(cache + "/xml/" + (asName ?? file) + "." + version, text);
+        foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(text, @"tex/[\w-]+\.png"))
+            if (m.Value != "tex/nowhere.png") Texture(m.Value);
+    }
+
+    public static void Texture(string path)
+    {
+        string full = UnitySDKs.UnitySDK.unitysdk_persistentDataPath_cache + "/" + path;
+        Directory.CreateDirectory(Path.GetDirectoryName(full));
+        var t = new Texture2D(2, 2);
+        t.SetPixels(Enumerable.Repeat(ColorOf(path), 4).ToArray());
+        File.WriteAllBytes(full, t.EncodeToPNG());
+    }
+
+    public static Color ColorOf(string path)
+    {
+        int h = path.Aggregate(17, (a, c) => a * 31 + c);
+        return new Color((h & 255) / 255f, ((h >> 8) & 255) / 255f, ((h >> 16) & 255) / 255f, 1f);
+    }
+
+    public static bool Shows(Texture t, string path) => t is Texture2D t2 && t2.GetPixel(0, 0) == ColorOf(path);
+}
