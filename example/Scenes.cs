@@ -98,6 +98,37 @@ public static class Scenes
         controller.eyeSphereBone = Bones(face, "EyeSphereBone", 2);
         controller.mouthBone = Bones(face, "MouthBone", 36);
 
+        // The settings panel: hidden until MakeupSetting opens it.
+        var panel = new GameObject("MakeupSettingPanel", typeof(RectTransform)).transform;
+        T Hidden<T>(string name) where T : Component
+        {
+            var c = UI<T>(panel, name);
+            c.gameObject.SetActive(false);
+            if (c is Slider s) s.maxValue = 5f;
+            return c;
+        }
+        controller.InitializeValueButton = Hidden<Button>("InitializeValueButton");
+        controller.clearButton = Hidden<Button>("clearButton");
+        controller.readme_message = Hidden<Text>("readme_message");
+        controller.mlashYValue_Slider = Hidden<Slider>("mlashYValue_Slider");
+        controller.m_lashYValue = UI<Text>(controller.mlashYValue_Slider.transform, "m_lashYValue");
+        controller.mlashScaleValue_Slider = Hidden<Slider>("mlashScaleValue_Slider");
+        controller.m_lashScaleValue = UI<Text>(controller.mlashScaleValue_Slider.transform, "m_lashScaleValue");
+        controller.mmouthScale_Slider = Hidden<Slider>("mmouthScale_Slider");
+        controller.m_mouthScale = UI<Text>(controller.mmouthScale_Slider.transform, "m_mouthScale");
+        controller.mMeitong2dScale_Slider = Hidden<Slider>("mMeitong2dScale_Slider");
+        controller.m_Meitong2dScale = UI<Text>(controller.mMeitong2dScale_Slider.transform, "m_Meitong2dScale");
+        controller.mEyeshadowLight_Slider = Hidden<Slider>("mEyeshadowLight_Slider");
+        controller.m_EyeshadowLight = UI<Text>(controller.mEyeshadowLight_Slider.transform, "m_EyeshadowLight");
+        controller.mEyebrowScale_Slider = Hidden<Slider>("mEyebrowScale_Slider");
+        controller.m_EyebrowScale = UI<Text>(controller.mEyebrowScale_Slider.transform, "m_EyebrowScale");
+        controller.mEyebrowValue_Slider = Hidden<Slider>("mEyebrowValue_Slider");
+        controller.m_EyebrowValue = UI<Text>(controller.mEyebrowValue_Slider.transform, "m_EyebrowValue");
+        controller.m_ControlAlpha_Slider = Hidden<Slider>("m_ControlAlpha_Slider");
+        controller.m_ControlAlpha = UI<Text>(controller.m_ControlAlpha_Slider.transform, "m_ControlAlpha");
+        controller.m_Bate_Slider = Hidden<Slider>("m_Bate_Slider");
+        controller.m_Bate = UI<Text>(controller.m_Bate_Slider.transform, "m_Bate");
+
         var manager = main.AddComponent<MainManager>();
         manager.trackerBridge = bridge;
         manager.makeupController = controller;

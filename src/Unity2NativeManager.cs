@@ -673,10 +673,9 @@ public class Unity2NativeManager : MonoBehaviour
 
         if (bfs != null)
         {
-            // An unparsable value yields 0, not this default, because TryParse overwrites its out
-            // argument on failure.
+            // An unparsable value keeps this default.
             float value = 0.32f;
-            float.TryParse(str, out value);
+            if (!float.TryParse(str, out value)) value = 0.32f;
 
             bfs.SetControlAlpha(value);
         }
@@ -689,7 +688,7 @@ public class Unity2NativeManager : MonoBehaviour
         if (bfs != null)
         {
             float value = 1f;
-            float.TryParse(str, out value);
+            if (!float.TryParse(str, out value)) value = 1f;
 
             bfs.SetBrightnessValue(value);
         }
@@ -725,66 +724,65 @@ public class Unity2NativeManager : MonoBehaviour
                         {
                             case "eyelash_threshold":
                                 {
-                                    // A failed parse sends 0 rather than the key's default, since
-                                    // TryParse sets its out value to 0 on failure.
+                                    // A failed parse keeps the key's default.
                                     float result = 0f;
-                                    float.TryParse(_arr[1], out result);
+                                    if (!float.TryParse(_arr[1], out result)) result = 0f;
                                     MainManager.Instance.makeupController.slider_lashYValue(result);
                                 }
                                 break;
                             case "eyelash_length":
                                 {
                                     float result = 0.12f;
-                                    float.TryParse(_arr[1], out result);
+                                    if (!float.TryParse(_arr[1], out result)) result = 0.12f;
                                     MainManager.Instance.makeupController.slider_lashScaleValue(result);
                                 }
                                 break;
                             case "lip_feather":
                                 {
                                     float result = 0.12f;
-                                    float.TryParse(_arr[1], out result);
+                                    if (!float.TryParse(_arr[1], out result)) result = 0.12f;
                                     MainManager.Instance.makeupController.slider_mouthScale(result);
                                 }
                                 break;
                             case "pupil_size":
                                 {
                                     float result = 0.23f;
-                                    float.TryParse(_arr[1], out result);
+                                    if (!float.TryParse(_arr[1], out result)) result = 0.23f;
                                     MainManager.Instance.makeupController.slider_Meitong2dScale(result);
                                 }
                                 break;
                             case "eyeshadow_bright":
                                 {
                                     float result = 3.5f;
-                                    float.TryParse(_arr[1], out result);
+                                    if (!float.TryParse(_arr[1], out result)) result = 3.5f;
                                     MainManager.Instance.makeupController.slider_EyeshadowLight(result);
                                 }
                                 break;
                             case "eyebrow_height":
                                 {
                                     float result = 0.25f;
-                                    float.TryParse(_arr[1], out result);
+                                    if (!float.TryParse(_arr[1], out result)) result = 0.25f;
                                     MainManager.Instance.makeupController.slider_EyebrowScale(result);
                                 }
                                 break;
                             case "eyebrow_width":
                                 {
                                     float result = 0.15f;
-                                    float.TryParse(_arr[1], out result);
+                                    if (!float.TryParse(_arr[1], out result)) result = 0.15f;
                                     MainManager.Instance.makeupController.slider_EyebrowValue(result);
                                 }
                                 break;
                             case "beautifulness":
                                 {
                                     float result = 0.32f;
-                                    float.TryParse(_arr[1], out result);
+                                    if (!float.TryParse(_arr[1], out result)) result = 0.32f;
                                     MainManager.Instance.makeupController.slider_ControlAlpha(result);
                                 }
                                 break;
                             case "whiteness":
                                 {
                                     float result = 2f;
-                                    float.TryParse(_arr[1], out result);
+                                    if (!float.TryParse(_arr[1], out result)) result = 2f;
                                     MainManager.Instance.makeupController.slider_Bate(result);
                                 }
                                 break;
@@ -856,10 +854,10 @@ public class Unity2NativeManager : MonoBehaviour
                 }
             }
         }
-        // Any other non-empty value is taken as a logo URL in the first '|' field, optionally
+        // Any other non-blank value is taken as a logo URL in the first '|' field, optionally
         // followed by a language; the plain words "zh", "en" and "screenshot" are handled in the
         // else branch instead.
-        if (!string.IsNullOrEmpty(str) && str != "zh" && str != "en" && str != "screenshot")
+        if (strArr != null && str != "zh" && str != "en" && str != "screenshot")
         {
 
             // The cache file name is the part after the last '/', so two URLs ending in the same
