@@ -99,3 +99,43 @@ public static class Offline
 
     public static bool Shows(Texture t, string path) => t is Texture2D t2 && t2.GetPixel(0, 0) == ColorOf(path);
 }
+
+/// <summary>
+/// Builds glasses bundles in the engine stand-in's container format: an outer bundle whose one
+/// TextAsset holds the inner bundle XOR-encoded with the key ResourceManager holds; the inner one
+/// holds the model (Frame, Lens, occluder_mask), the header|material|... JSON and the textures.
+/// </summary>
+public static class GlassesBundle
+{
+    const string Standard = "{{\"Shader\":\"{0}\",\"RenderingMode\":\"{1}\",\"_MainTex\":\"{2}\",\"_Color\":\"{3}\",\"_MetallicGlossMap\":\"null\",\"_Metallic\":0.25,\"_Glossiness\":0.5,\"_BumpMap\":\"null\",\"_ParallaxMap\":\"null\",\"_OcclusionMap\":\"null\",\"_EmissionMap\":\"null\",\"_EmissionColor\":\"RGBA(0, 0, 0, 1)\",\"_DetailMask\":\"null\",\"_DetailAlbedoMap\":\"null\",\"_DetailNormalMap\":\"null\",\"_DetailNormalMapScale\":1.0,\"_UVSec\":0.0}}";
+    const string Len = "{\"Shader\":\"Sydania/len\",\"_Albedo_Color\":\"RGBA(0.2, 0.3, 0.4, 0.5)\",\"_Opacty\":0.4,\"_Gloss\":0.8,\"_Cutoff\":0.1,\"_Metallic\":0.3,\"_Cube\":\"null\"}";
+
+    public static string Material(string name, string shader, string mode, string color) =>
+        "{\"materialName\":\"" + name + "\",\"materialArray\":[{\"%Frame%\":[" + string.Format(Standard, shader, mode, "frame_tex", color) + "]},{\"%Lens%\":[" + Len + "]}]}";
+
+    public static string Json(string glassesName) => "{\"glassesName\":\"" + glassesName + "\"}|"
+        + Material("black", "Standard", "Opaque", "RGBA(0.1, 0.1, 0.1, 1)") + "|" + Material("gold", "Sydania/Standard (Specular setup)", "Fade", "RGBA(0.9, 0.7, 0.2, 1)");
+
+    public static byte[] Inner(string json, bool model = true)
+    {
+        var entries = new System.Collections.Generic.List<(string, string, byte[])>();
+        if (model) entries.Add(("model", "glasses", System.Text.Encoding.UTF8.GetBytes("G\nG/Frame MeshRenderer\nG/Lens MeshRenderer\nG/occluder_mask MeshRenderer\n")));
+        if (json != null) entries.Add(("text", "config", System.Text.Encoding.UTF8.GetBytes(json)));
+        entries.Add(("texture", "frame_tex", new Texture2D(3, 3).EncodeToPNG()));
+        return AssetBundle.Build(entries);
+    }
+
+    public static byte[] Outer(byte[] inner)
+    {
+        string key = (string)typeof(ResourceManager).GetField("password", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(MainManager.Instance.resourceManager);
+        byte[] coded = inner.Select((b, i) => (byte)(b ^ key[i % key.Length])).ToArray();
+        return AssetBundle.Build(new[] { ("text", "data", coded) });
+    }
+
+    /// <summary>Writes the bundle into the APK's assets; returns the relative url TryGlasses takes.</summary>
+    public static string Write(Player p, string name, byte[] bundle)
+    {
+        File.WriteAllBytes(Path.Combine(p.Assets, name), bundle);
+        return name;
+    }
+}
