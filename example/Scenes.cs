@@ -180,6 +180,42 @@ public static class Scenes
         unity2Native.dalravex_logo_texture = new Texture2D(300, 120) { name = "logo_zh" };
         unity2Native.dalravex_logo_en = new Texture2D(160, 300) { name = "logo_en" };
 
+        // Menu icons of the standard UI's tabs.
+        foreach (var m in main.GetComponents<MonoBehaviour>())
+        {
+            var icon = m.GetType().GetField("menu_icon");
+            if (icon != null) icon.SetValue(m, new Texture2D(64, 48) { name = m.GetType().Name + "_icon" });
+        }
+        main.GetComponent<GlassesManager>().menu_icon_Contactlenses = new Texture2D(64, 48) { name = "Contactlenses_icon" };
+
+        // The standard (PC) UI: tabs along the top, items below, and the quit panel.
+        var ui = new GameObject("UI", typeof(RectTransform)).AddComponent<UIManager>();
+        var pc = UI<RectTransform>(ui.transform, "PC_ContentController").gameObject;
+        pc.SetActive(false);
+        ui.PC_ContentController = pc;
+        ui.Body_content_parent = UI<RectTransform>(pc.transform, "Body_content_parent");
+        var tab = UI<Button>(pc.transform, "Body_content_item");
+        tab.gameObject.AddComponent<Image>();
+        UI<RawImage>(tab.transform, "icon");
+        tab.gameObject.SetActive(false);
+        ui.Body_content_item = tab.gameObject;
+        ui.MenuIcon_normal = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero);
+        ui.MenuIcon_normal.name = "MenuIcon_normal";
+        ui.MenuIcon_highlight = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero);
+        ui.MenuIcon_highlight.name = "MenuIcon_highlight";
+        ui.Body_hide = new Texture2D(32, 32) { name = "Body_hide" };
+        ui.Body_selectHighlight = UI<RectTransform>(pc.transform, "Body_selectHighlight");
+        ui.Content_parent = UI<RectTransform>(pc.transform, "Content_parent");
+        var item = UI<Button>(pc.transform, "Content_item");
+        item.gameObject.AddComponent<RawImage>();
+        item.gameObject.SetActive(false);
+        ui.Content_item = item.gameObject;
+        UI<Button>(ui.transform, "QuitButton").onClick.AddListener(ui.ApplicationQuit);
+        ui.QuitPanel = UI<RectTransform>(ui.transform, "QuitPanel").gameObject;
+        UI<Button>(ui.QuitPanel.transform, "Quit_OK").onClick.AddListener(ui.Quit_OK);
+        UI<Button>(ui.QuitPanel.transform, "Quit_Cancle").onClick.AddListener(ui.Quit_Cancle);
+        ui.QuitPanel.SetActive(false);
+
         // Eye and face warps over the view.
         var bigEye = Mat("Sydania/BigEye", "MakeupBigEye");
         bigEye.SetVector("_position", Vector4.zero);

@@ -43,6 +43,8 @@ public class ResourceManager : MonoBehaviour
         // The listed objects are removed two seconds after start, leaving time for anything that
         // uses them during the first frames.
         Invoke("DestroyImmediateResources", 2f);
+        // The standard UI serves platforms other than Android; the phone has its own UI.
+        Load_Standalone_Resources(Application.platform != RuntimePlatform.Android);
     }
 
     void DestroyImmediateResources()

@@ -28,6 +28,8 @@ public sealed class Player : IDisposable
         Assets = Path.Combine(root, "apk", "assets");
         Directory.CreateDirectory(Data);
         Directory.CreateDirectory(Assets);
+        foreach (var f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "assets")))
+            File.Copy(f, Path.Combine(Assets, Path.GetFileName(f)));
         Application.persistentDataPath = Data;
         Application.dataPath = Path.Combine(root, "apk");
         Application.streamingAssetsPath = Assets;
@@ -135,6 +137,7 @@ public static class GlassesBundle
     /// <summary>Writes the bundle into the APK's assets; returns the relative url TryGlasses takes.</summary>
     public static string Write(Player p, string name, byte[] bundle)
     {
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(p.Assets, name)));
         File.WriteAllBytes(Path.Combine(p.Assets, name), bundle);
         return name;
     }
