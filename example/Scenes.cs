@@ -110,24 +110,14 @@ public static class Scenes
         controller.InitializeValueButton = Hidden<Button>("InitializeValueButton");
         controller.clearButton = Hidden<Button>("clearButton");
         controller.readme_message = Hidden<Text>("readme_message");
-        controller.mlashYValue_Slider = Hidden<Slider>("mlashYValue_Slider");
-        controller.m_lashYValue = UI<Text>(controller.mlashYValue_Slider.transform, "m_lashYValue");
-        controller.mlashScaleValue_Slider = Hidden<Slider>("mlashScaleValue_Slider");
-        controller.m_lashScaleValue = UI<Text>(controller.mlashScaleValue_Slider.transform, "m_lashScaleValue");
-        controller.mmouthScale_Slider = Hidden<Slider>("mmouthScale_Slider");
-        controller.m_mouthScale = UI<Text>(controller.mmouthScale_Slider.transform, "m_mouthScale");
-        controller.mMeitong2dScale_Slider = Hidden<Slider>("mMeitong2dScale_Slider");
-        controller.m_Meitong2dScale = UI<Text>(controller.mMeitong2dScale_Slider.transform, "m_Meitong2dScale");
-        controller.mEyeshadowLight_Slider = Hidden<Slider>("mEyeshadowLight_Slider");
-        controller.m_EyeshadowLight = UI<Text>(controller.mEyeshadowLight_Slider.transform, "m_EyeshadowLight");
-        controller.mEyebrowScale_Slider = Hidden<Slider>("mEyebrowScale_Slider");
-        controller.m_EyebrowScale = UI<Text>(controller.mEyebrowScale_Slider.transform, "m_EyebrowScale");
-        controller.mEyebrowValue_Slider = Hidden<Slider>("mEyebrowValue_Slider");
-        controller.m_EyebrowValue = UI<Text>(controller.mEyebrowValue_Slider.transform, "m_EyebrowValue");
-        controller.m_ControlAlpha_Slider = Hidden<Slider>("m_ControlAlpha_Slider");
-        controller.m_ControlAlpha = UI<Text>(controller.m_ControlAlpha_Slider.transform, "m_ControlAlpha");
-        controller.m_Bate_Slider = Hidden<Slider>("m_Bate_Slider");
-        controller.m_Bate = UI<Text>(controller.m_Bate_Slider.transform, "m_Bate");
+        foreach (var (slider, text) in new[] { ("mlashYValue_Slider", "m_lashYValue"), ("mlashScaleValue_Slider", "m_lashScaleValue"),
+            ("mmouthScale_Slider", "m_mouthScale"), ("mMeitong2dScale_Slider", "m_Meitong2dScale"), ("mEyeshadowLight_Slider", "m_EyeshadowLight"),
+            ("mEyebrowScale_Slider", "m_EyebrowScale"), ("mEyebrowValue_Slider", "m_EyebrowValue"), ("m_ControlAlpha_Slider", "m_ControlAlpha"), ("m_Bate_Slider", "m_Bate") })
+        {
+            var field = Hidden<Slider>(slider);
+            typeof(MakeupController).GetField(slider).SetValue(controller, field);
+            typeof(MakeupController).GetField(text).SetValue(controller, UI<Text>(field.transform, text));
+        }
 
         var manager = main.AddComponent<MainManager>();
         manager.trackerBridge = bridge;
