@@ -21,6 +21,9 @@ namespace UnityEngine
         /// <summary>Every Toast shown, with its text.</summary>
         public static Action<string> Toast;
         public static bool HasQuit { get; private set; }
+        /// <summary>Where a server the code names really is (as a hosts file would say): a url
+        /// that starts with a key is fetched from the value instead, e.g. a server on this machine.</summary>
+        public static readonly Dictionary<string, string> Servers = new Dictionary<string, string>();
 
         internal enum Phase { Update, EndOfFrame }
         internal static readonly List<GameObject> allObjects = new List<GameObject>();
@@ -39,6 +42,7 @@ namespace UnityEngine
             allObjects.Clear();
             destroyQueue.Clear();
             Exceptions.Clear();
+            Servers.Clear();
             scenes.Clear();
             pendingScene = null;
             currentScene = null;

@@ -2,7 +2,7 @@
 //
 // WWW finishes at once (synchronously). It reads file:// paths, jar:file://<dataPath>!/assets/<p>
 // from the unpacked APK folder <dataPath>/assets/<p>, and http(s) through HttpClient (offline it
-// ends with an error).
+// ends with an error; Host.Servers can point a server the code names at this machine).
 //
 // AssetBundle here is a plain container of this stand-in's own, not Unity's format:
 //   the line "STANDIN-ASSETBUNDLE 1", then per entry the line "<kind> <length> <name>", the
@@ -140,7 +140,10 @@ namespace UnityEngine
             {
                 if (url.StartsWith("http://") || url.StartsWith("https://"))
                 {
-                    var resp = http.GetAsync(url).GetAwaiter().GetResult();
+                    string target = url;
+                    foreach (var server in Host.Servers)
+                        if (url.StartsWith(server.Key)) target = server.Value + url.Substring(server.Key.Length);
+                    var resp = http.GetAsync(target).GetAwaiter().GetResult();
                     if (!resp.IsSuccessStatusCode) error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                     else bytes = resp.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
                 }

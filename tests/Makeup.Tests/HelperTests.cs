@@ -153,3 +153,35 @@ public class HelperTests
         Assert.True(GameObject.Find("target") == null);
     }
 }
+
+public class ImageServerTests
+{
+    [Fact]
+    public void DownloadedImageIsWrittenToTheCache()
+    {
+        using var p = new Player();
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        var listener = new System.Net.HttpListener();
+        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        listener.Start();
+        byte[] png = new Texture2D(5, 3).EncodeToPNG();
+        var served = System.Threading.Tasks.Task.Run(() =>
+        {
+            var context = listener.GetContext();
+            context.Response.OutputStream.Write(png, 0, png.Length);
+            context.Response.Close();
+            return context.Request.Url.AbsolutePath;
+        });
+        Host.Servers["https://storage.example/"] = "http://127.0.0.1:" + port + "/";
+        Texture2D got = null;
+        UnitySDKs.UnitySDK_WWW.LoadImageFromCacheOrDownload(Player.Main.resourceManager, "tex/new.png", false, t => got = t);
+        p.Step(3);
+        listener.Stop();
+        Assert.Equal("/v1/images/tex/new.png", served.Result);
+        Assert.Equal((5, 3), (got.width, got.height));
+        Assert.Equal(png, File.ReadAllBytes(UnitySDKs.UnitySDK.unitysdk_persistentDataPath_cache + "/tex/new.png"));
+    }
+}
