@@ -273,13 +273,11 @@ namespace UnityEngine
         public static float deltaTime => Host.FrameStep;
         public static float fixedDeltaTime => Host.FrameStep;
         public static float realtimeSinceStartup => time;
-        public static float unscaledTime => time;
     }
 
     public static class Debug
     {
         public static void Log(object message) => Console.Error.WriteLine(message);
-        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
         public static void LogException(Exception e) => Console.Error.WriteLine("Exception: " + e);
     }

@@ -131,7 +131,6 @@ namespace UnityEngine
         public byte[] bytes { get; } = new byte[0];
         public string error { get; }
         public bool isDone => true;
-        public float progress => 1f;
 
         public WWW(string url)
         {

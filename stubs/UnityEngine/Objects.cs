@@ -9,15 +9,12 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    [Flags] public enum HideFlags { None = 0 }
-
     public class Object
     {
         static int nextId;
         readonly int id = ++nextId;
         internal bool destroyed;
         public string name { get; set; } = string.Empty;
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() => id;
         public override int GetHashCode() => id;
@@ -37,18 +34,11 @@ namespace UnityEngine
 
         /// <summary>Deferred to the end of the frame, as in Unity.</summary>
         public static void Destroy(Object obj) { if (Alive(obj)) Host.destroyQueue.Add(obj); }
-        public static void Destroy(Object obj, float t) => Destroy(obj);
         public static void DestroyImmediate(Object obj) => Host.DestroyNow(obj);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Host.DestroyNow(obj);
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.scene = null;
-        }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent);
-        public static Object Instantiate(Object original) => Clone(original, null);
 
         static Object Clone(Object original, Transform parent)
         {
@@ -257,8 +247,6 @@ namespace UnityEngine
 
         public Transform parent { get => parentT; set => SetParent(value, true); }
         public Transform root => parentT == null ? this : parentT.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);
@@ -353,14 +341,12 @@ namespace UnityEngine
             Host.Step(co, Host.Phase.Update);
             return co;
         }
+        public static void print(object message) => Debug.Log(message);
         public void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; coroutines.Clear(); }
 
         public void Invoke(string methodName, float time) => invokes.Add(new KeyValuePair<float, string>(Time.time + time, methodName));
-        public void CancelInvoke() => invokes.Clear();
-        public static void print(object message) => Debug.Log(message);
     }
 
-    public class CustomYieldInstruction { }
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction
@@ -372,7 +358,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -384,10 +369,7 @@ namespace UnityEngine
     }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class PropertyAttribute : Attribute { }
     public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute(float height) { } }
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
-    public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
-    public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
 }

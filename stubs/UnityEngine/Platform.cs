@@ -19,7 +19,6 @@ namespace UnityEngine
         public static string dataPath = Path.GetTempPath();
         public static string streamingAssetsPath = Path.GetTempPath();
         public static RuntimePlatform platform = RuntimePlatform.Android;
-        public static bool isPlaying => true;
         public static void Quit() => Host.Quit();
     }
 
@@ -29,8 +28,7 @@ namespace UnityEngine
     {
         public static int width = 1080, height = 1920;
         public static int sleepTimeout = SleepTimeout.SystemSetting;
-        public static bool fullScreen;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
     }
 
     /// <summary>Kept in persistentDataPath/PlayerPrefs.txt, one "key=type:value" a line.</summary>
@@ -65,12 +63,6 @@ namespace UnityEngine
             Load();
             return values.TryGetValue(key, out var v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : defaultValue;
         }
-        public static void SetInt(string key, int value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
-        public static int GetInt(string key, int defaultValue = 0) { Load(); return values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue; }
-        public static void SetString(string key, string value) => Set(key, value);
-        public static string GetString(string key, string defaultValue = "") { Load(); return values.TryGetValue(key, out var v) ? v : defaultValue; }
-        public static bool HasKey(string key) { Load(); return values.ContainsKey(key); }
-        public static void Save() { }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -79,9 +71,7 @@ namespace UnityEngine
     {
         public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     public static class Input
@@ -91,12 +81,7 @@ namespace UnityEngine
         public static int touchCount => touches.Length;
         public static Touch GetTouch(int index) => touches[index];
         public static Vector3 mousePosition => touches.Length > 0 ? (Vector3)touches[0].position : Vector3.zero;
-        public static bool GetMouseButton(int button) => touches.Length > 0;
-        public static bool GetMouseButtonDown(int button) => touches.Length > 0 && touches[0].phase == TouchPhase.Began;
-        public static bool GetKeyDown(KeyCode key) => false;
     }
-
-    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Resources
     {

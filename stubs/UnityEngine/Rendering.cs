@@ -10,7 +10,6 @@ using System.Linq;
 namespace UnityEngine.Rendering
 {
     public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
-    public enum ShadowCastingMode { Off, On }
 }
 
 namespace UnityEngine
@@ -63,29 +62,18 @@ namespace UnityEngine
         public Vector4 GetVector(string name) => Get<Vector4>(name);
         public void SetTexture(string name, Texture t) => props[name] = t;
         public Texture GetTexture(string name) { var t = Get<Texture>(name); return t == null ? null : t; }
-        public void SetTextureScale(string name, Vector2 v) => props[name + "_ST_Scale"] = v;
-        public void SetTextureOffset(string name, Vector2 v) => props[name + "_ST_Offset"] = v;
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
         public void EnableKeyword(string k) => keywords.Add(k);
         public void DisableKeyword(string k) => keywords.Remove(k);
-        public bool IsKeywordEnabled(string k) => keywords.Contains(k);
-        public string[] shaderKeywords => keywords.ToArray();
         public void SetOverrideTag(string tag, string value) => tags[tag] = value;
-        public string GetTag(string tag, bool searchFallbacks) => tags.TryGetValue(tag, out var v) ? v : string.Empty;
     }
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum TextureWrapMode { Repeat, Clamp }
-    public enum FilterMode { Point, Bilinear, Trilinear }
 
     public class Texture : Object
     {
         public virtual int width { get; protected set; }
         public virtual int height { get; protected set; }
-        public TextureWrapMode wrapMode;
-        public FilterMode filterMode;
     }
 
     public class Texture2D : Texture
@@ -115,7 +103,6 @@ namespace UnityEngine
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public void Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; }
 
         /// <summary>Reads the screen: there is no renderer, so the screen is blank (black).</summary>
         public void ReadPixels(Rect source, int destX, int destY)
@@ -198,7 +185,6 @@ namespace UnityEngine
     {
         public Vector3 center, size;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-        public Vector3 extents => size * 0.5f;
     }
 
     public sealed class Mesh : Object
@@ -238,7 +224,6 @@ namespace UnityEngine
     {
         Mesh meshValue;
         public Mesh mesh { get => meshValue ??= new Mesh(); set => meshValue = value; }
-        public Mesh sharedMesh { get => meshValue; set => meshValue = value; }
     }
 
     public class Renderer : Component
@@ -247,25 +232,18 @@ namespace UnityEngine
         public bool enabled = true;
         /// <summary>The slots hold the very objects assigned; reading gives a fresh array of them.</summary>
         public Material[] materials { get => (Material[])mats.Clone(); set => mats = value == null ? new Material[0] : (Material[])value.Clone(); }
-        public Material[] sharedMaterials { get => materials; set => materials = value; }
         public Material material
         {
             get => mats.Length > 0 ? mats[0] : null;
             set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; }
         }
-        public Material sharedMaterial { get => material; set => material = value; }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh;
-        public Transform[] bones = new Transform[0];
-    }
+    public class SkinnedMeshRenderer : Renderer { }
 
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.tag == "MainCamera");
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
