@@ -93,7 +93,7 @@ public class MouthManager : MonoBehaviour
 					                                                    (Texture2D texture)=>{
 						if(texture != null)
 						{
-							__material.SetTexture("_TEX", texture);
+							if(__material != null)__material.SetTexture("_TEX", texture);
 						}
 						finished_index ++;
 						judge_load_finished(draw_index,load_callback,drawing_callback,layer);
@@ -115,7 +115,7 @@ public class MouthManager : MonoBehaviour
 					                                                    (Texture2D texture)=>{
 						if(texture != null)
 						{
-							__material.SetTexture("_TEX", texture);
+							if(__material != null)__material.SetTexture("_TEX", texture);
 						}
 						finished_index ++;
 						judge_load_finished(draw_index,load_callback,drawing_callback,layer);

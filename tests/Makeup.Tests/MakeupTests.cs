@@ -72,6 +72,18 @@ public class MakeupTests
         Assert.True(Offline.Shows(m.GetTexture("_TEX"), "tex/biting.png"));
     }
 
+    [Theory]
+    [InlineData("mouth-nogloss.xml")]
+    [InlineData("speciallip-nogloss.xml")]
+    public void LipWithoutGlossFailsAfterOneRetry(string xml)
+    {
+        using var p = Loaded(xml);
+        p.Step(10);
+        Assert.Empty(Host.Exceptions);
+        Assert.Equal(1, p.Calls.Count(c => c == "Load_Message(create_material_failed_makeup)"));
+        Assert.Equal("MakeupMaterial_hide", Layer("Mouth_TL").name);
+    }
+
     [Fact]
     public void ContactLensesLoad()
     {
