@@ -125,10 +125,11 @@ public class Tracker : MonoBehaviour
 
 		float tx, ty, tz, rx, ry, rz;
 		DalraVexTrackerNative._get3DData (out tx, out ty, out tz, out rx, out ry, out rz);
-		// The tracker's space is right-handed; x is flipped, and a face looking into the camera
-		// has a yaw of 180 degrees.
-		Translation = new Vector3 (-tx, ty, tz);
-		Rotation = new Vector3 (rx, -ry, -rz) * (180f / Mathf.PI) + new Vector3 (0f, 180f, 0f);
+		// The tracker's camera space is the view's: x toward the image's right (where the 2D
+		// points land on the video plane), y up, z forward. A face looking into the camera has a
+		// yaw of 180 degrees, which turns the sign of pitch and roll and of the model's x.
+		Translation = new Vector3 (tx, ty, tz);
+		Rotation = new Vector3 (-rx, ry, -rz) * (180f / Mathf.PI) + new Vector3 (0f, 180f, 0f);
 		transform.position = Translation;
 		transform.rotation = Quaternion.Euler (Rotation);
 

@@ -17,6 +17,12 @@
  * Feature points not set come from a built-in face template placed at the pose and projected
  * through the camera. The camera image is 640x480 with focus 1.5 (horizontal focal length in
  * half image widths).
+ *
+ * Spaces: camera space has x toward the image's right, y up and z forward, the axes of the view
+ * the plug-in draws (it puts the image's right, and so the pose's +x, at +x). Face space (the
+ * template and _getFaceModel's vertices) has x to the face's left, y up, z out of the face; the
+ * pose turns it by roll, then pitch, then yaw (R = Ry * Rx * Rz) with z reversed, so a face with
+ * no rotation looks into the camera. 2D points are (0,0) at the image's bottom left.
  */
 #include <math.h>
 #include <stdio.h>

@@ -40,12 +40,22 @@ public class TrackingTests
         Assert.Equal(25, Player.Find<MeshFilter>("FaceMesh").mesh.vertices.Length);
         Assert.Equal(25, Player.Find<MeshFilter>("FaceModel").mesh.vertices.Length);
 
-        p.Face("pose 0.05 0.02 0.4 0 0 0");
+        p.Face("pose 0.05 0.02 0.4 0.3 0.4 0.2");
         p.Step(2);
         Assert.NotEqual(brow1, brow.position);
         // Nearer the camera, the face is bigger on the video quad and so are the bones.
         Assert.True(Vector3.Distance(brow.position, mouth.position) > Vector3.Distance(brow1, mouth1));
         Assert.True(brow.localScale.x > 1.2f);
+        // The pose and the face model land on the video plane (z 100, 100 high, so the 640x480
+        // image is 133.3 wide) where the model's image points, and so the bones, do.
+        var tracker = Player.Main.trackerBridge.DalraVexTracker;
+        var model = GameObject.Find("FaceModel").transform;
+        for (int i = 0; i < tracker.Vertices.Length; i++)
+        {
+            Vector3 w = model.TransformPoint(tracker.Vertices[i]);
+            Assert.Equal(133.333f * (tracker.TexCoords2[i].x - 0.5f), 100 * w.x / w.z, 2);
+            Assert.Equal(100f * (tracker.TexCoords2[i].y - 0.5f), 100 * w.y / w.z, 2);
+        }
 
         p.Face(null);
         p.Step(2);
@@ -92,7 +102,7 @@ public class TrackingTests
         Assert.Equal(0f, tracker.Translation.x);
         p.Send("StartTracker");
         p.Step();
-        Assert.Equal(-0.1f, tracker.Translation.x, 4);
+        Assert.Equal(0.1f, tracker.Translation.x, 4);
 
         p.Send("setFieldOfView", "50");
         Assert.Equal(50f, Camera.main.fieldOfView);
