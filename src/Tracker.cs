@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using UnityEngine;
 
 /// <summary>
@@ -58,6 +59,13 @@ public class Tracker : MonoBehaviour
 	private float[] vertexBuffer = new float[MaxVertices * 3];
 	private int[] triangleBuffer = new int[MaxTriangles * 3];
 	private float[] texCoordBuffer = new float[MaxVertices * 2];
+	private int openedDevice = -1;
+
+	/// <summary>
+	/// Opens the tracker's camera with the settings above; _getCameraInfo then reports its image.
+	/// </summary>
+	[DllImport ("VisageTrackerUnityPlugin", EntryPoint = "_openCamera")]
+	private static extern void _openCamera (int orientation, int device, int width, int height, int isMirrored);
 
 	/// <summary>
 	/// Beauty strength of the camera view; it goes onto CameraViewMaterial at once.
@@ -91,6 +99,22 @@ public class Tracker : MonoBehaviour
 		// The licence file is the one the tracker's vendor issues; none ships with this project.
 		DalraVexTrackerNative._initTracker (Application.streamingAssetsPath + "/Facial Features Tracker.cfg", Application.streamingAssetsPath + "/license.vlc");
 
+		OpenCamera ();
+		_ControlAlpha = controlAlpha;
+		_Bate = bate;
+
+		if (OnStart != null) {
+			OnStart ();
+		}
+	}
+
+	/// <summary>
+	/// Opens currentDevice and sizes the video texture to its image.
+	/// </summary>
+	void OpenCamera ()
+	{
+		openedDevice = currentDevice;
+		_openCamera (Orientation, currentDevice, defaultCameraWidth, defaultCameraHeight, isMirrored);
 		DalraVexTrackerNative._getCameraInfo (out Focus, out ImageWidth, out ImageHeight);
 		// The video texture is the smallest power of two that holds the camera image.
 		TexWidth = Mathf.NextPowerOfTwo (ImageWidth);
@@ -100,16 +124,14 @@ public class Tracker : MonoBehaviour
 		if (CameraViewMaterial != null) {
 			CameraViewMaterial.SetTexture ("_MainTex", frameTexture);
 		}
-		_ControlAlpha = controlAlpha;
-		_Bate = bate;
-
-		if (OnStart != null) {
-			OnStart ();
-		}
 	}
 
 	void Update ()
 	{
+		// SwitchCamera sets currentDevice; the camera follows it here.
+		if (currentDevice != openedDevice) {
+			OpenCamera ();
+		}
 		if (!isTracking) {
 			return;
 		}

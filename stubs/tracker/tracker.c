@@ -15,8 +15,11 @@
  *   fp2d g i u v             sets 2D feature point g.i (normalised image coordinates, 0..1)
  *   fp3d g i x y z           sets 3D feature point g.i (camera space, metres)
  * Feature points not set come from a built-in face template placed at the pose and projected
- * through the camera. The camera image is 640x480 with focus 1.5 (horizontal focal length in
- * half image widths).
+ * through the camera. The camera image is 640x480, or the size _openCamera asks for; its focal
+ * length is one image height, the view's vertical field of view of 53.13 degrees (focus, the
+ * focal length in half image widths, is 1.5 at 640x480). _openCamera opens no camera: it takes the
+ * size and writes one line to standard error naming the device (0 back-facing, 1 front-facing),
+ * size, orientation and mirroring.
  *
  * Spaces: camera space has x toward the image's right, y up and z forward, the axes of the view
  * the plug-in draws (it puts the image's right, and so the pose's +x, at +x). Face space (the
@@ -36,8 +39,8 @@ void EXPORT _loadVisageVision(void) {}
 #ifndef VISAGE_VISION_ONLY
 
 enum { TRACK_OFF = 0, TRACK_OK = 1, TRACK_RECOVERING = 2, TRACK_INIT = 3 };
-enum { IMAGE_W = 640, IMAGE_H = 480, MAX_OVERRIDES = 256, GRID = 5 };
-static const float FOCUS = 1.5f;
+enum { MAX_OVERRIDES = 256, GRID = 5 };
+static int image_w = 640, image_h = 480;
 
 /* Template: group, index, x (to the face's left), y (up), z (out of the face), metres. */
 typedef struct { int g, i; float x, y, z; } point;
@@ -121,9 +124,9 @@ static void to_camera(const float *local, float *out)
 
 static void project(const float *cam, float *uv)
 {
-    float f = FOCUS * IMAGE_W / 2.0f, z = cam[2] > 1e-4f ? cam[2] : 1e-4f;
-    uv[0] = (IMAGE_W / 2.0f + f * cam[0] / z) / IMAGE_W;
-    uv[1] = (IMAGE_H / 2.0f + f * cam[1] / z) / IMAGE_H;
+    float f = (float)image_h, z = cam[2] > 1e-4f ? cam[2] : 1e-4f;
+    uv[0] = (image_w / 2.0f + f * cam[0] / z) / image_w;
+    uv[1] = (image_h / 2.0f + f * cam[1] / z) / image_h;
 }
 
 static const point *find_template(int g, int i)
@@ -182,9 +185,16 @@ void EXPORT _initTracker(const char *config, const char *license)
 
 void EXPORT _getCameraInfo(float *focus, int *width, int *height)
 {
-    *focus = FOCUS;
-    *width = IMAGE_W;
-    *height = IMAGE_H;
+    *focus = 2.0f * image_h / image_w;
+    *width = image_w;
+    *height = image_h;
+}
+
+void EXPORT _openCamera(int orientation, int device, int width, int height, int mirrored)
+{
+    if (width > 0 && height > 0) { image_w = width; image_h = height; }
+    fprintf(stderr, "tracker: opened camera %d (%s) %dx%d, orientation %d, mirrored %d\n", device,
+            device == 1 ? "front-facing" : device == 0 ? "back-facing" : "no such device", image_w, image_h, orientation, mirrored);
 }
 
 void EXPORT _grabFrame(void) {}

@@ -124,6 +124,28 @@ public class TrackingTests
     }
 
     [Fact]
+    public void CameraOpensWithTheSettingsAndReopensOnSwitch()
+    {
+        using var p = new Player("pose 0 0 0.5 0 0 0\nfp2d 4 3 0.75 0.5\n", p =>
+            p.Asset("DalraVexTracker", "Orientation=0\nIsMirrored=0\nDevice=0\nDefaultCameraWidth=1280\nDefaultCameraHeight=720\n"));
+        var tracker = Player.Main.trackerBridge.DalraVexTracker;
+        Assert.Equal((1280, 720, 2048, 1024), (tracker.ImageWidth, tracker.ImageHeight, tracker.TexWidth, tracker.TexHeight));
+        // On the 100-high video plane the 16:9 image is 177.8 wide: image x 0.75 is 44.4 right.
+        Assert.Equal(-284.444f, GameObject.Find("Video").transform.lossyScale.x, 2);
+        Assert.Equal(44.444f, GameObject.Find("EyebrowBone_7").transform.position.x, 2);
+        Assert.Equal(0f, GameObject.Find("EyebrowBone_7").transform.position.y, 2);
+
+        var texture = tracker.CameraViewMaterial.GetTexture("_MainTex");
+        p.Send("SwitchCamera", "abc");
+        p.Step();
+        Assert.Same(texture, tracker.CameraViewMaterial.GetTexture("_MainTex"));
+        p.Send("SwitchCamera", "FrontFacing");
+        p.Step();
+        Assert.NotSame(texture, tracker.CameraViewMaterial.GetTexture("_MainTex"));
+        Assert.Equal(2048, tracker.CameraViewMaterial.GetTexture("_MainTex").width);
+    }
+
+    [Fact]
     public void QuittingRevokesMakeupAndClearsTheCache()
     {
         using var p = new Player();
