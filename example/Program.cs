@@ -7,7 +7,8 @@
 //   click <object>            clicks the Button on the named object
 //   slide <object> <value>    moves the Slider on the named object
 //   where <object>            prints the named object's world position and scale
-//   materials                 prints the materials on the makeup renderers
+//   materials [object]        prints the materials of the renderers, NormalFilterBehaviours and
+//                             UI Images/RawImages under the object (default Face)
 //   quit                      quits the application (OnApplicationQuit, OnDestroy) and ends
 // Every call the activity receives is printed as "activity: Method(args)", every Toast as
 // "toast: text".
@@ -24,7 +25,7 @@ public static class Program
     [DllImport("libc")]
     static extern int setenv(string name, string value, int overwrite);
 
-    const string Usage = "usage: example [--data DIR] [--apk DIR] [--face FILE] [--platform Android|LinuxPlayer] [--frames N]";
+    const string Usage = "usage: example [--data DIR] [--apk DIR] [--face FILE] [--server URL] [--platform Android|LinuxPlayer] [--frames N]";
 
     public static int Main(string[] args)
     {
@@ -41,6 +42,7 @@ public static class Program
                 case "--data": data = value; i++; break;
                 case "--apk": apk = value; i++; break;
                 case "--face": setenv("TRACKER_FACE", Path.GetFullPath(value), 1); i++; break;
+                case "--server": Host.Servers["https://storage.example/"] = value.TrimEnd('/') + "/"; i++; break;
                 case "--platform": Application.platform = Enum.Parse<RuntimePlatform>(value); i++; break;
                 case "--frames": frames = int.Parse(value); i++; break;
                 default: Console.Error.WriteLine(Usage); return 2;
@@ -106,8 +108,13 @@ public static class Program
                 Console.WriteLine(rest + ": position " + Fmt(t.position) + " scale " + Fmt(t.lossyScale) + " euler " + Fmt(t.eulerAngles));
                 break;
             case "materials":
-                foreach (var r in Named("Face").GetComponentsInChildren<Renderer>())
+                var root = Named(rest ?? "Face");
+                foreach (var r in root.GetComponentsInChildren<Renderer>())
                     Console.WriteLine(r.gameObject.name + ": " + string.Join(" | ", r.materials.Select(Describe)));
+                foreach (var f in root.GetComponentsInChildren<NormalFilterBehaviour>())
+                    Console.WriteLine(f.gameObject.name + ": " + Describe(f.RenderMaterial));
+                foreach (var g in root.GetComponentsInChildren<Graphic>().Where(g => g is Image || g is RawImage))
+                    Console.WriteLine(g.gameObject.name + ": " + Describe(g.material));
                 break;
             case "quit":
                 Application.Quit();

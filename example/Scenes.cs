@@ -178,7 +178,7 @@ public static class Scenes
         }
         main.GetComponent<GlassesManager>().menu_icon_Contactlenses = new Texture2D(64, 48) { name = "Contactlenses_icon" };
 
-        // The standard (PC) UI: tabs along the top, items below, and the quit panel.
+        // The standard (PC) UI: tabs along the top, items below, the quit button and its panel.
         var ui = new GameObject("UI", typeof(RectTransform)).AddComponent<UIManager>();
         var pc = UI<RectTransform>(ui.transform, "PC_ContentController").gameObject;
         pc.SetActive(false);
@@ -200,8 +200,8 @@ public static class Scenes
         item.gameObject.AddComponent<RawImage>();
         item.gameObject.SetActive(false);
         ui.Content_item = item.gameObject;
-        UI<Button>(ui.transform, "QuitButton").onClick.AddListener(ui.ApplicationQuit);
-        ui.QuitPanel = UI<RectTransform>(ui.transform, "QuitPanel").gameObject;
+        UI<Button>(pc.transform, "QuitButton").onClick.AddListener(ui.ApplicationQuit);
+        ui.QuitPanel = UI<RectTransform>(pc.transform, "QuitPanel").gameObject;
         UI<Button>(ui.QuitPanel.transform, "Quit_OK").onClick.AddListener(ui.Quit_OK);
         UI<Button>(ui.QuitPanel.transform, "Quit_Cancle").onClick.AddListener(ui.Quit_Cancle);
         ui.QuitPanel.SetActive(false);

@@ -97,6 +97,7 @@ public class StandardUITests
         using var p = new Player();
         Assert.Null(Object.FindObjectOfType<UIManager>());
         Assert.Null(GameObject.Find("PC_ContentController"));
+        Assert.Null(GameObject.Find("QuitButton"));
         Assert.Empty(Player.Main.eyebrowManager.Body);
         p.Send("Makeup_Revoke", "All");
         Assert.Empty(Host.Exceptions);
