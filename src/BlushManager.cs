@@ -142,9 +142,12 @@ public class BlushManager : MonoBehaviour
                 //加载Material贴图
                 if (drawing._MainTex_material != null && drawing._MainTex_material.Trim() != string.Empty)
                 {
+                    // A later Load replaces __material, so the callback can tell its load is stale.
+                    Material material = __material;
                     UnitySDK_WWW.LoadImageFromCacheOrDownload(this, drawing._MainTex_material,
                         data.isLocal, (Texture2D texture) =>
                         {
+                            if (material != __material) return;
                             //加载MainTex成功
                             if (texture != null)
                             {
@@ -340,10 +343,13 @@ public class BlushManager : MonoBehaviour
             {
                 if (drawing._MainTex_material != null && drawing._MainTex_material.Trim() != string.Empty)
                 {
+                    // A later Load or change_drawing, or clearDataToReturn, makes this download stale.
+                    Material material = __material;
                     //加载Material贴图
                     UnitySDK_WWW.LoadImageFromCacheOrDownload(this, drawing._MainTex_material,
                         data.isLocal, (Texture2D texture) =>
                         {
+                            if (material != __material || data == null || __index != draw_index_value) return;
                             //加载MainTex成功
                             if (texture != null)
                             {
@@ -470,6 +476,8 @@ public class BlushManager : MonoBehaviour
 
             //载入颜色
             __material.SetColor("_Color", new Color(data._Color.r, data._Color.g, data._Color.b, value));
+            // While hidden the new strength waits for Show, which puts __material back.
+            if (hide) return;
             if (Blush_TL.materials != null)
             {
                 if (Blush_TL.materials.Length == 2)

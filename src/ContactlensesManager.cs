@@ -97,9 +97,12 @@ public class ContactlensesManager : MonoBehaviour
             //加载Material贴图
             if (data._MainTex != null && data._MainTex.Trim() != string.Empty)
             {
+                // A later Load replaces __material, so the callback can tell its load is stale.
+                Material material = __material;
                 UnitySDK_WWW.LoadImageFromCacheOrDownload(this, data._MainTex,
                     data.isLocal, (Texture2D texture) =>
                     {
+                        if (material != __material) return;
                         //加载成功
                         if (texture != null)
                         {

@@ -106,9 +106,12 @@ public class EyebrowManager : MonoBehaviour
                 MainManager.Instance.Unity2Native.Makeup_alpha("Eyebrow", alpha);
                 if (drawings_value._MainTex_material != null && drawings_value._MainTex_material.Trim() != string.Empty)
                 {
+                    // A later Load replaces __material, so the callback can tell its load is stale.
+                    Material material = __material;
                     UnitySDK_WWW.LoadImageFromCacheOrDownload(this, drawings_value._MainTex_material, this.data.isLocal,
                         (texture) =>
                         {
+                            if (material != __material) return;
                             if (texture != null)
                             {
                                 __material.SetTexture("_MainTex", texture);
@@ -118,9 +121,8 @@ public class EyebrowManager : MonoBehaviour
                                 __material = null;
                             }
                             finished_index += 1;
-                            // Runs when the image arrives, which may be after the synchronous call
-                            // below; that earlier call finds finished_index still 0 and does
-                            // nothing.
+                            // Runs when the image arrives, a frame or more after the call below,
+                            // which found finished_index still 0 and did nothing.
                             judge_load_finished(draw_index, load_callback, drawing_callback, layer);
                             texture = null;
                         }, 0);
@@ -136,8 +138,8 @@ public class EyebrowManager : MonoBehaviour
                 finished_index += 1;
                 __material = null;
             }
-            // Covers the paths that finish without a download; when the download already completed
-            // synchronously this runs a second time with the counter already met.
+            // Covers the paths that finish without a download; a download always reports on a
+            // later frame, so here its count is still short.
             judge_load_finished(draw_index, load_callback, drawing_callback, layer);
         }
         else
@@ -248,15 +250,15 @@ public class EyebrowManager : MonoBehaviour
             {
                 if (drawings_value._MainTex_material != null && drawings_value._MainTex_material.Trim() != string.Empty)
                 {
+                    // A later Load or change_drawing, or clearDataToReturn, makes this download stale.
+                    Material material = __material;
                     UnitySDK_WWW.LoadImageFromCacheOrDownload(this, drawings_value._MainTex_material, this.data.isLocal,
                         (texture) =>
                         {
+                            if (material != __material || this.data == null || __index != draw_index_value) return;
                             if (texture != null)
                             {
                                 float alpha = 1f;
-                                // Read inside the callback, so a later change_drawing that has
-                                // already moved draw_index_value decides which drawing's alpha
-                                // applies.
                                 if (this.data.drawings[draw_index_value]._alpha_level != -1f)
                                 {
                                     alpha = this.data.drawings[draw_index_value]._alpha_level;
@@ -340,6 +342,8 @@ public class EyebrowManager : MonoBehaviour
                 AlphaLevel_arr.Add(key, value);
             }
             __material.SetColor("_Color", new Color(this.data._Color.r, this.data._Color.g, this.data._Color.b, value));
+            // While hidden the new strength waits for Show, which puts __material back.
+            if (hide) return;
             Eyebrow_TL.materials = new Material[] { __material };
             Eyebrow_TL.materials[0].name = "Eyebrow";
         }

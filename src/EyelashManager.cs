@@ -111,9 +111,12 @@ public class EyelashManager : MonoBehaviour
                 MainManager.Instance.Unity2Native.Makeup_alpha("Eyelash", alpha);
                 if (drawings_value._MainTex_material != null && drawings_value._MainTex_material.Trim() != string.Empty)
                 {
+                    // A later Load replaces __material, so the callback can tell its load is stale.
+                    Material material = __material;
                     UnitySDK_WWW.LoadImageFromCacheOrDownload(this, drawings_value._MainTex_material, this.data.isLocal,
                         (texture) =>
                         {
+                            if (material != __material) return;
                             if (texture != null)
                             {
                                 __material.SetTexture("_MainTex", texture);
@@ -243,14 +246,15 @@ public class EyelashManager : MonoBehaviour
             {
                 if (drawings_value._MainTex_material != null && drawings_value._MainTex_material.Trim() != string.Empty)
                 {
+                    // A later Load or change_drawing, or clearDataToReturn, makes this download stale.
+                    Material material = __material;
                     UnitySDK_WWW.LoadImageFromCacheOrDownload(this, drawings_value._MainTex_material, this.data.isLocal,
                         (texture) =>
                         {
+                            if (material != __material || this.data == null || __index != draw_index_value) return;
                             if (texture != null)
                             {
                                 float alpha = 1f;
-                                // Uses draw_index_value as of when the download completes, which a
-                                // newer change_drawing call may already have changed.
                                 if (this.data.drawings[draw_index_value]._alpha_level != -1f)
                                 {
                                     alpha = this.data.drawings[draw_index_value]._alpha_level;
@@ -334,6 +338,8 @@ public class EyelashManager : MonoBehaviour
                 AlphaLevel_arr.Add(key, value);
             }
             __material.SetColor("_Color", new Color(this.data._Color.r, this.data._Color.g, this.data._Color.b, value));
+            // While hidden the new strength waits for Show, which puts __material back.
+            if (hide) return;
             Eyelash_TL.materials = new Material[] { __material };
             Eyelash_TL.materials[0].name = "Eyelash";
         }

@@ -108,8 +108,11 @@ public class EyelineManager : MonoBehaviour
                 MainManager.Instance.Unity2Native.Makeup_alpha("Eyeline", alpha);
                 if (drawing._MainTex_material != null && drawing._MainTex_material.Trim() != string.Empty)
                 {
+                    // A later Load replaces __material, so the callback can tell its load is stale.
+                    Material material = __material;
                     UnitySDK_WWW.LoadImageFromCacheOrDownload(this, drawing._MainTex_material, data.isLocal, delegate (Texture2D texture)
                     {
+                        if (material != __material) return;
                         if (texture != null)
                         {
                             __material.SetTexture("_MainTex", texture);
@@ -122,8 +125,8 @@ public class EyelineManager : MonoBehaviour
                         }
 
                         finished_index++;
-                        // This call can run later than the one below it. The finished_index check
-                        // makes sure only the call that sees the completed count applies the
+                        // This call runs a frame or more after the one below it. The finished_index
+                        // check makes sure only the call that sees the completed count applies the
                         // result.
                         judge_load_finished(draw_index, load_callback, drawing_callback, layer);
                     });
@@ -140,8 +143,8 @@ public class EyelineManager : MonoBehaviour
                 __material = null;
             }
 
-            // When the texture comes from the cache synchronously, the callback has already
-            // completed the load, and this call applies it a second time.
+            // Covers the paths that finish without a download; a download always reports on a
+            // later frame, so here its count is still short.
             judge_load_finished(draw_index, load_callback, drawing_callback, layer);
         }
         else
@@ -259,8 +262,11 @@ public class EyelineManager : MonoBehaviour
             {
                 if (drawing._MainTex_material != null && drawing._MainTex_material.Trim() != string.Empty)
                 {
+                    // A later Load or change_drawing, or clearDataToReturn, makes this download stale.
+                    Material material = __material;
                     UnitySDK_WWW.LoadImageFromCacheOrDownload(this, drawing._MainTex_material, data.isLocal, delegate (Texture2D texture)
                     {
+                        if (material != __material || data == null || __index != draw_index_value) return;
                         if (texture != null)
                         {
                             float alpha = 1;
@@ -355,6 +361,8 @@ public class EyelineManager : MonoBehaviour
                 AlphaLevel_arr.Add(attr_name, value);
             }
             __material.SetColor("_Color", new Color(data._Color.r, data._Color.g, data._Color.b, value));
+            // While hidden the new strength waits for Show, which puts __material back.
+            if (hide) return;
             Eyeline_TL.materials = new Material[] { __material };
             Eyeline_TL.materials[0].name = "Eyeline";
         }

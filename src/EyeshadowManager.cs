@@ -153,13 +153,16 @@ public class EyeshadowManager : MonoBehaviour
                 }
 
                 // Slot 0 holds the main texture and slot 1 the mask. A missing mask is allowed,
-                // but a missing main texture fails the load.
+                // but a missing main texture fails the load. A later Load or change_drawing makes
+                // a new array, so the callbacks can tell they are stale.
                 this.shadowCombineTextureArr = new Texture2D[2];
+                Texture2D[] textures = shadowCombineTextureArr;
 
                 if (drawing._Theshadowcombineurl != null && drawing._Theshadowcombineurl.Trim() != string.Empty)
                 {
                     UnitySDK_WWW.LoadImageFromCacheOrDownload(this, drawing._Theshadowcombineurl, data.isLocal, delegate (Texture2D texture)
                     {
+                        if (textures != shadowCombineTextureArr) return;
                         if (texture != null)
                         {
                             shadowCombineTextureArr[0] = texture;
@@ -185,6 +188,7 @@ public class EyeshadowManager : MonoBehaviour
                 {
                     UnitySDK_WWW.LoadImageFromCacheOrDownload(this, drawing._TheshadowGallerycombineurl, data.isLocal, delegate (Texture2D texture)
                     {
+                        if (textures != shadowCombineTextureArr) return;
                         if (texture != null)
                         {
                             shadowCombineTextureArr[1] = texture;
@@ -323,7 +327,10 @@ public class EyeshadowManager : MonoBehaviour
 
             if (drawing != null)
             {
+                // A later Load or change_drawing makes a new array, and clearDataToReturn drops
+                // data, so the callbacks can tell they are stale.
                 this.shadowCombineTextureArr = new Texture2D[2];
+                Texture2D[] textures = shadowCombineTextureArr;
 
                 finished_index = 0;
                 finished_value = 1;
@@ -336,6 +343,7 @@ public class EyeshadowManager : MonoBehaviour
                 {
                     UnitySDK_WWW.LoadImageFromCacheOrDownload(this, drawing._Theshadowcombineurl, data.isLocal, delegate (Texture2D texture)
                     {
+                        if (textures != shadowCombineTextureArr || data == null) return;
                         if (texture != null)
                         {
                             shadowCombineTextureArr[0] = texture;
@@ -354,12 +362,15 @@ public class EyeshadowManager : MonoBehaviour
                 {
                     finished_index = finished_value;
                     __material = null;
+                    // Without a main URL the drawing fails at once, which hides the old one.
+                    __change_drawing(drawing);
                 }
 
                 if (drawing._TheshadowGallerycombineurl != null && drawing._TheshadowGallerycombineurl.Trim() != string.Empty)
                 {
                     UnitySDK_WWW.LoadImageFromCacheOrDownload(this, drawing._TheshadowGallerycombineurl, data.isLocal, delegate (Texture2D texture)
                     {
+                        if (textures != shadowCombineTextureArr || data == null) return;
                         if (texture != null)
                         {
                             shadowCombineTextureArr[1] = texture;

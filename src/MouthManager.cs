@@ -45,6 +45,10 @@ public class MouthManager : MonoBehaviour
 	/// texture. A field that is empty counts as already done.
 	/// </summary>
 	private int finished_value = 2;
+	/// <summary>
+	/// Counts the Loads, so a download callback can tell that a later Load made it stale.
+	/// </summary>
+	private int load_count = 0;
 	private bool load_finished = false;
 	
 	private bool show = false;
@@ -73,6 +77,7 @@ public class MouthManager : MonoBehaviour
 		hide = false;
 		
 		finished_index = 0;
+		int load_number = ++load_count;
 		
 		if(Mouth_TL!=null&&data!=null && makeup_material!=null)
 		{
@@ -91,6 +96,7 @@ public class MouthManager : MonoBehaviour
 				{
 					UnitySDKs.UnitySDK_WWW.LoadImageFromCacheOrDownload(this,data._TEX,data.isLocal,
 					                                                    (Texture2D texture)=>{
+						if(load_number != load_count) return;
 						if(texture != null)
 						{
 							if(__material != null)__material.SetTexture("_TEX", texture);
@@ -113,6 +119,7 @@ public class MouthManager : MonoBehaviour
 				{
 					UnitySDKs.UnitySDK_WWW.LoadImageFromCacheOrDownload(this,data._TEX,data.isLocal,
 					                                                    (Texture2D texture)=>{
+						if(load_number != load_count) return;
 						if(texture != null)
 						{
 							if(__material != null)__material.SetTexture("_TEX", texture);
@@ -167,7 +174,7 @@ public class MouthManager : MonoBehaviour
 				
 				UnitySDKs.UnitySDK_WWW.LoadImageFromCacheOrDownload(this,data._Glo_material,data.isLocal,
 				                                                    (Texture2D texture)=>{
-					
+					if(load_number != load_count) return;
 					if(texture != null)
 					{
 						if(__material != null)__material.SetTexture("_Glo",texture);
@@ -278,6 +285,8 @@ public class MouthManager : MonoBehaviour
 			}
 			
 			
+			// While hidden the new strength waits for Show, which puts __material back.
+			if(hide) return;
 			Mouth_TL.materials = new Material[]{
 				__material
 			};

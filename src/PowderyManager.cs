@@ -124,7 +124,8 @@ public class PowderyManager : MonoBehaviour
 				KEY=null;
 			
             __material.SetColor("_Color", new Color(data._Color.r, data._Color.g, data._Color.b, value));
-			
+			// While hidden the new strength waits for Show, which puts __material back.
+			if(hide) return;
 			Material[] ms=Powdery_TL.materials ;
 			if(ms!=null)
 			{

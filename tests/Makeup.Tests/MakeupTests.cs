@@ -47,6 +47,31 @@ public class MakeupTests
         Assert.True(Offline.Shows(m.GetTexture("_Mask"), "tex/shadowmask.png"));
         Assert.Equal(1f, m.GetFloat("_OpenSF"));
         Assert.Equal(3.5f, m.GetFloat("_Light"));
+        // The first change's downloads end after the second change began: they are stale.
+        p.Send("Makeup_change_drawing", "Eyeshadow|0");
+        p.Send("Makeup_change_drawing", "Eyeshadow|1");
+        p.Step(3);
+        Assert.True(Offline.Shows(Layer("Eyeshadow_TL").GetTexture("_MainTex"), "tex/shadowb.png"));
+        Assert.Equal(0f, Layer("Eyeshadow_TL").GetFloat("_OpenSF"));
+    }
+
+    [Theory]
+    [InlineData("eyebrow1.xml")]
+    [InlineData("eyeline1.xml")]
+    [InlineData("eyelash1.xml")]
+    [InlineData("blush1.xml")]
+    [InlineData("eyeshadow1.xml")]
+    [InlineData("mouth1.xml")]
+    [InlineData("lenses1.xml")]
+    public void ALoadStillDownloadingGivesWayToTheNext(string xml)
+    {
+        using var p = new Player();
+        Offline.Xml(xml);
+        p.Send("LoadMakeUp", "makeup/" + xml + "@1");
+        p.Send("LoadMakeUp", "makeup/" + xml + "@1");
+        p.Step(10);
+        Assert.Equal(1, p.Calls.Count(c => c == "Load_Message(create_material_successful_makeup)"));
+        Assert.Empty(Host.Exceptions);
     }
 
     [Fact]
@@ -187,6 +212,12 @@ public class MakeupTests
         p.Step(3);
         Assert.Equal(calls, p.Calls.Count);
         Assert.True(Offline.Shows(Layer("Eyebrow_TL").GetTexture("_MainTex"), "tex/eyebrowb.png"));
+        p.Send("Makeup_change_drawing", "Eyebrow|1");
+        p.Send("Makeup_change_drawing", "Eyebrow|0");
+        p.Step(3);
+        Assert.Equal(1, p.Calls.Skip(calls).Count(c => c == "Load_Message(change_material_successful_makeup)"));
+        Assert.True(Offline.Shows(Layer("Eyebrow_TL").GetTexture("_MainTex"), "tex/eyebrowa.png"));
+        Assert.Equal(0.75f, Layer("Eyebrow_TL").GetColor("_Color").a);
     }
 
     [Fact]
@@ -214,9 +245,15 @@ public class MakeupTests
         Assert.Equal("MakeupMaterial_hide", Layer("Eyebrow_TL").name);
         Assert.Equal("MakeupMaterial_hide", Layer("Mouth_TL").name);
         Assert.Equal("Blush", Layer("Blush_TL", 1).name);
+        // A strength set while hidden keeps the layer hidden and shows with it.
+        p.Send("Makeup_AlphaLevel", "Mouth|0.5");
+        p.Send("Makeup_AlphaLevel", "Eyebrow|0.5");
+        Assert.Equal("MakeupMaterial_hide", Layer("Eyebrow_TL").name);
+        Assert.Equal("MakeupMaterial_hide", Layer("Mouth_TL").name);
         p.Send("Makeup_Show", "All");
         Assert.Equal("Eyebrow", Layer("Eyebrow_TL").name);
         Assert.Equal("Mouth", Layer("Mouth_TL").name);
+        Assert.Equal(0.5f, Layer("Mouth_TL").GetColor("_Color").a);
         p.Send("Makeup_Revoke", "Eyebrow");
         p.Send("Makeup_Show", "Eyebrow");
         Assert.Equal("MakeupMaterial_hide", Layer("Eyebrow_TL").name);
