@@ -115,4 +115,14 @@ public class MakeupBigEyeOrFace : MonoBehaviour {
 			imageFace.material.SetFloat("_camera", faceRadius);
 		}
 	}
+
+	void OnDestroy () {
+		// Releases the per-instance materials made in Awake.
+		if (new_Eye_material == true && MakeupBigEye != null) {
+			Destroy (imageEye.material);
+		}
+		if (new_Face_material == true && MakeupBigFace != null) {
+			Destroy (imageFace.material);
+		}
+	}
 }

@@ -16,7 +16,8 @@ public class OnMeshUpdateController : MonoBehaviour
 	}
 	void OnMeshUpdate(Vector3[] vertices, int[] triangles, Vector2[] uv, Vector2[] uv2)
 	{
-		// Vertices are set before triangles, so each triangle index refers to an existing vertex.
+		// Clear comes first, so the old triangles never index past a smaller new vertex array.
+		meshFilter.mesh.Clear ();
 		meshFilter.mesh.vertices = vertices;
 		meshFilter.mesh.triangles = triangles;
 		meshFilter.mesh.uv = uv;

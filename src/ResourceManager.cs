@@ -2465,7 +2465,7 @@ public class ResourceManager : MonoBehaviour
                             float _AlbedoColorA = float.Parse(_Albedo_Color_a.Remove(_Albedo_Color_a.Length - 1).Trim());
                             changeMaterial.SetColor("_Albedo_Color", new Color(_AlbedoColorR, _AlbedoColorG, _AlbedoColorB, _AlbedoColorA));
                             changeMaterial.EnableKeyword("_Albedo_Color");
-                            if (parseMaterialChildArray[childrenCount].materiaData.Get_Cube != "null" || parseMaterialChildArray[childrenCount].materiaData.Get_Cube != string.Empty)
+                            if (parseMaterialChildArray[childrenCount].materiaData.Get_Cube != "null" && parseMaterialChildArray[childrenCount].materiaData.Get_Cube != string.Empty)
                             {
                                 changeMaterial.SetTexture("_Cube", Resources.Load(parseMaterialChildArray[childrenCount].materiaData.Get_Cube) as Texture);
                                 if (dataStorage.glassesMaterialTextureArray != null)
@@ -2474,6 +2474,7 @@ public class ResourceManager : MonoBehaviour
                                     {
                                         if (parseMaterialChildArray[childrenCount].materiaData.Get_Cube == dataStorage.glassesMaterialTextureArray[i].name)
                                         {
+                                            changeMaterial.SetTexture("_Cube", dataStorage.glassesMaterialTextureArray[i]);
                                             break;
                                         }
                                     }

@@ -19,8 +19,9 @@ public class TrackerBridge : MonoBehaviour
 		DalraVexTracker = GetComponent<Tracker> ();
 		// The settings file is read before the tracker starts the camera in its Start.
 		DalraVexTracker_Configure ();
+		// The background image shows until hide_BGImage, shortly after the tracker starts.
 		if (BGImage != null) {
-			BGImage.SetActive (false);
+			BGImage.SetActive (true);
 		}
 		// OnStart is subscribed here and unsubscribed in the handler, so the native start hook
 		// runs only once.

@@ -1044,6 +1044,7 @@ public class Unity2NativeManager : MonoBehaviour
         }
         //将图片转换为jpg格式，相比png图片要小 
         byte[] bytes = texture.EncodeToJPG();
+        Destroy(texture);
 
         string path = Application.streamingAssetsPath + "/" + "CaptureScreenshot.jpg";
         path = Application.persistentDataPath + "/" + "CaptureScreenshot.jpg";

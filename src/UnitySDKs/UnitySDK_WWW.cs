@@ -208,6 +208,11 @@ namespace UnitySDKs
                     }
                     www.Dispose();
                 }
+                else
+                {
+                    // Timed out: the timeout callback has answered, and the request is released.
+                    www.Dispose();
+                }
             }
             else if (www.isDone == true)
             {

@@ -134,6 +134,13 @@ public class TrackingTests
         Assert.Equal(-284.444f, GameObject.Find("Video").transform.lossyScale.x, 2);
         Assert.Equal(44.444f, GameObject.Find("EyebrowBone_7").transform.position.x, 2);
         Assert.Equal(0f, GameObject.Find("EyebrowBone_7").transform.position.y, 2);
+        // Under a parent at half scale the quad is half as big about its centre, and so is the map.
+        var half = new GameObject("Half").transform;
+        half.localScale = new Vector3(0.5f, 0.5f, 1f);
+        GameObject.Find("Video").transform.SetParent(half);
+        p.Step(2);
+        Assert.Equal(48.889f, GameObject.Find("EyebrowBone_7").transform.position.x, 2);
+        Assert.Equal(-10.556f, GameObject.Find("EyebrowBone_7").transform.position.y, 2);
 
         var texture = tracker.CameraViewMaterial.GetTexture("_MainTex");
         p.Send("SwitchCamera", "abc");
