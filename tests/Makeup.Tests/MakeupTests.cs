@@ -201,7 +201,7 @@ public class MakeupTests
     [Fact]
     public void ChangeDrawingSwitchesTextureAndIgnoresBadIndex()
     {
-        using var p = Loaded("eyebrow1.xml");
+        using var p = Loaded("eyebrow1.xml", "eyeline1.xml", "eyelash1.xml", "blush1.xml");
         p.Send("Makeup_change_drawing", "Eyebrow|1");
         p.Step(3);
         Assert.Equal("Load_Message(change_material_successful_makeup)", p.Calls.Last());
@@ -212,10 +212,14 @@ public class MakeupTests
         p.Step(3);
         Assert.Equal(calls, p.Calls.Count);
         Assert.True(Offline.Shows(Layer("Eyebrow_TL").GetTexture("_MainTex"), "tex/eyebrowb.png"));
-        p.Send("Makeup_change_drawing", "Eyebrow|1");
-        p.Send("Makeup_change_drawing", "Eyebrow|0");
+        // Of two changes made in one frame only the later one lands and is reported.
+        foreach (var target in new[] { "Eyebrow", "Eyeline", "Eyelash", "Blush" })
+        {
+            p.Send("Makeup_change_drawing", target + "|1");
+            p.Send("Makeup_change_drawing", target + "|0");
+        }
         p.Step(3);
-        Assert.Equal(1, p.Calls.Skip(calls).Count(c => c == "Load_Message(change_material_successful_makeup)"));
+        Assert.Equal(4, p.Calls.Skip(calls).Count(c => c == "Load_Message(change_material_successful_makeup)"));
         Assert.True(Offline.Shows(Layer("Eyebrow_TL").GetTexture("_MainTex"), "tex/eyebrowa.png"));
         Assert.Equal(0.75f, Layer("Eyebrow_TL").GetColor("_Color").a);
     }
