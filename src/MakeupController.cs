@@ -129,8 +129,8 @@ public class MakeupController : MonoBehaviour
         // This shifts the y origin when the tracked image fills only part of the texture height.
         // For example, with TexHeight 1024, ImageHeight 720 and a quad height of 10, the shift is
         // 304/1024*10, about 2.97.
-        float num = (float)(MainManager.Instance.trackerBridge.DalraVexTracker.TexHeight - MainManager.Instance.trackerBridge.DalraVexTracker.ImageHeight) / (float)MainManager.Instance.trackerBridge.DalraVexTracker.TexHeight * Video.lossyScale.y;
-        videoPoint.y = Video.position.y - Video.lossyScale.y / 2f + num;
+        float unusedHeight = (float)(MainManager.Instance.trackerBridge.DalraVexTracker.TexHeight - MainManager.Instance.trackerBridge.DalraVexTracker.ImageHeight) / (float)MainManager.Instance.trackerBridge.DalraVexTracker.TexHeight * Video.lossyScale.y;
+        videoPoint.y = Video.position.y - Video.lossyScale.y / 2f + unusedHeight;
         // The ratios ImageWidth/TexWidth and ImageHeight/TexHeight map image pixels onto the part
         // of the quad that shows the image, not onto the whole texture.
         defaultPoint.x = -Video.lossyScale.x * ((float)MainManager.Instance.trackerBridge.DalraVexTracker.ImageWidth / (float)MainManager.Instance.trackerBridge.DalraVexTracker.TexWidth);

@@ -130,10 +130,10 @@ public class Unity2NativeManager : MonoBehaviour
     /// </summary>
     private void loadEmptyScene()
     {
-        Timing sss = GameObject.FindObjectOfType<Timing>();
-        if (sss != null)
+        Timing timing = GameObject.FindObjectOfType<Timing>();
+        if (timing != null)
         {
-            GameObject.Destroy(sss.gameObject);
+            GameObject.Destroy(timing.gameObject);
         }
         SceneManager.LoadScene("Start");
     }
