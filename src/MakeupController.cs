@@ -129,12 +129,12 @@ public class MakeupController : MonoBehaviour
         // This shifts the y origin when the tracked image fills only part of the texture height.
         // For example, with TexHeight 1024, ImageHeight 720 and a quad height of 10, the shift is
         // 304/1024*10, about 2.97.
-        float unusedHeight = (float)(MainManager.Instance.trackerBridge.DalraVexTracker.TexHeight - MainManager.Instance.trackerBridge.DalraVexTracker.ImageHeight) / (float)MainManager.Instance.trackerBridge.DalraVexTracker.TexHeight * Video.lossyScale.y;
+        float unusedHeight = (float)(MainManager.Instance.trackerBridge.DalraVexTracker.TexHeight - MainManager.Instance.trackerBridge.DalraVexTracker.ImageHeight) / MainManager.Instance.trackerBridge.DalraVexTracker.TexHeight * Video.lossyScale.y;
         videoPoint.y = Video.position.y - Video.lossyScale.y / 2f + unusedHeight;
         // The ratios ImageWidth/TexWidth and ImageHeight/TexHeight map image pixels onto the part
         // of the quad that shows the image, not onto the whole texture.
-        defaultPoint.x = -Video.lossyScale.x * ((float)MainManager.Instance.trackerBridge.DalraVexTracker.ImageWidth / (float)MainManager.Instance.trackerBridge.DalraVexTracker.TexWidth);
-        defaultPoint.y = Video.lossyScale.y * ((float)MainManager.Instance.trackerBridge.DalraVexTracker.ImageHeight / (float)MainManager.Instance.trackerBridge.DalraVexTracker.TexHeight);
+        defaultPoint.x = -Video.lossyScale.x * ((float)MainManager.Instance.trackerBridge.DalraVexTracker.ImageWidth / MainManager.Instance.trackerBridge.DalraVexTracker.TexWidth);
+        defaultPoint.y = Video.lossyScale.y * ((float)MainManager.Instance.trackerBridge.DalraVexTracker.ImageHeight / MainManager.Instance.trackerBridge.DalraVexTracker.TexHeight);
         videoZ = Video.position.z;
         // Either path reads the landmarks first and places the bones second. The bones are always
         // moved on the main thread, because Unity Transform calls are only allowed there.

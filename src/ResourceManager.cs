@@ -2052,7 +2052,7 @@ public class ResourceManager : MonoBehaviour
                     }
                 }
 
-                GameObject objModel1 = (GameObject)Instantiate(modelAsset);
+                GameObject objModel1 = Instantiate(modelAsset);
                 objModel1.transform.parent = TryModel_1_parent;
                 objModel1.transform.localPosition = Vector3.zero;
                 objModel1.transform.localRotation = Quaternion.identity;

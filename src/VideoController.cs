@@ -21,7 +21,7 @@ public class VideoController : MonoBehaviour
 
 			float yScale = 100;
 			float ratio = (float)Tracker.TexWidth / Tracker.TexHeight;
-			float toSubtract = (float)(Tracker.TexWidth - Tracker.ImageWidth) / (float)Tracker.TexWidth;
+			float toSubtract = (float)(Tracker.TexWidth - Tracker.ImageWidth) / Tracker.TexWidth;
 
 			// The negative x scale mirrors the video horizontally.
 			scale = new Vector3 (-yScale * yRatio * ratio, yScale * yRatio, 1);

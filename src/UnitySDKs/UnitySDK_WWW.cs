@@ -32,7 +32,7 @@ namespace UnitySDKs
 
         static IEnumerator<float> RealtimeWait(WWW_timeout www)
         {
-            yield return Timing.WaitForSeconds((float)www.value);
+            yield return Timing.WaitForSeconds(www.value);
             www.timeout = true;
             if (www.callback != null)
                 www.callback();
