@@ -2589,9 +2589,9 @@ public class ResourceManager : MonoBehaviour
                                 changeMaterial.EnableKeyword("_ALPHATEST_ON");
                                 changeMaterial.DisableKeyword("_ALPHABLEND_ON");
                                 changeMaterial.DisableKeyword("_ALPHAPREMULTIPLY_ON");
-                                // 2450 is Unity's AlphaTest queue, drawn after opaque geometry and
-                                // before transparent.
-                                changeMaterial.renderQueue = 2450;
+                                // The AlphaTest queue is drawn after opaque geometry and before
+                                // transparent.
+                                changeMaterial.renderQueue = (int)UnityEngine.Rendering.RenderQueue.AlphaTest;
                                 break;
                             case "Fade":
                                 changeMaterial.SetFloat("_Mode", 2f);
@@ -2602,7 +2602,7 @@ public class ResourceManager : MonoBehaviour
                                 changeMaterial.DisableKeyword("_ALPHATEST_ON");
                                 changeMaterial.EnableKeyword("_ALPHABLEND_ON");
                                 changeMaterial.DisableKeyword("_ALPHAPREMULTIPLY_ON");
-                                changeMaterial.renderQueue = 3000;
+                                changeMaterial.renderQueue = (int)UnityEngine.Rendering.RenderQueue.Transparent;
                                 break;
                             case "Transparent":
                                 changeMaterial.SetFloat("_Mode", 3f);
@@ -2613,7 +2613,7 @@ public class ResourceManager : MonoBehaviour
                                 changeMaterial.DisableKeyword("_ALPHATEST_ON");
                                 changeMaterial.DisableKeyword("_ALPHABLEND_ON");
                                 changeMaterial.EnableKeyword("_ALPHAPREMULTIPLY_ON");
-                                changeMaterial.renderQueue = 3000;
+                                changeMaterial.renderQueue = (int)UnityEngine.Rendering.RenderQueue.Transparent;
                                 break;
                             default:
                                 changeMaterial.SetFloat("_Mode", 3f);
@@ -2624,7 +2624,7 @@ public class ResourceManager : MonoBehaviour
                                 changeMaterial.DisableKeyword("_ALPHATEST_ON");
                                 changeMaterial.DisableKeyword("_ALPHABLEND_ON");
                                 changeMaterial.EnableKeyword("_ALPHAPREMULTIPLY_ON");
-                                changeMaterial.renderQueue = 3000;
+                                changeMaterial.renderQueue = (int)UnityEngine.Rendering.RenderQueue.Transparent;
                                 break;
                         }
 

@@ -10,6 +10,7 @@ using System.Linq;
 namespace UnityEngine.Rendering
 {
     public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
+    public enum RenderQueue { AlphaTest = 2450, Transparent = 3000 }
 }
 
 namespace UnityEngine
